@@ -195,4 +195,47 @@ namespace Events
         public static string TYPE = "StartFishingEvent";
         public StartFishingEvent(string type) : base(type) { }
     }
+
+    public class DaylightEvent : Event
+    {
+        public static string TYPE = "DaylightEvent";
+        public DaylightEvent(string type) : base(type) { }
+    }
+
+    public class NightEvent : Event
+    {
+        public static string TYPE = "NightEvent";
+        public NightEvent(string type) : base(type) { }
+    }
+
+    public class SailorReleaseHandContractionEvent : Event
+    {
+        public static string TYPE = "SailorReleaseHandContractionEvent";
+        public SailorReleaseHandContractionEvent(string type) : base(type) { }
+    }
+
+    public class DiveEvent : Event
+    {
+        public static string TYPE = "DiveEvent";
+        public DiveEvent(string type) : base(type) { }
+    }
+
+    public class ThrowFishesEvent : Event
+    {
+        public static string TYPE = "ThrowFishesEvent";
+        public ThrowFishesEvent(string type) : base(type) { }
+    }
+
+    public class DrawInNetCompleteEvent : Event
+    {
+        public static string TYPE = "DrawInNetCompleteEvent";
+        public DrawInNetCompleteEvent(string type) : base(type) { }
+    }
+
+    public interface IEventDispatcher
+    {
+        void AddListener(string type, Action<Event> listener);
+        void RemoveListener(string type, Action<Event> listener);
+        void DispatchEvent(Event e);
+    }
 }

@@ -1,0 +1,7 @@
+public enum Screens
+{
+    MAIN,
+    GAME,
+    END,
+    RETURN
+}

@@ -1,0 +1,33 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Loads a scene of the example with fresh preferences and a fixed random seed, and drives it by commands.</summary>
+public abstract class SceneTest
+{
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly Host host = null;
+
+    protected SceneTest(string scene = "main")
+    {
+        PlayerPrefs.DeleteAll();
+        UnityEngine.Random.InitState(7);
+        host = new Host(output);
+        host.Load(scene);
+    }
+
+    /// <summary>Runs the commands and returns what they printed.</summary>
+    protected string Run(params string[] commands)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (var c in commands) host.Run(c);
+        return output.ToString();
+    }
+
+    protected static T[] All<T>() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+
+    protected static T One<T>() => All<T>().Single();
+}
