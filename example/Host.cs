@@ -125,7 +125,7 @@ public class Host
             string value = TextOf(text);
             if (shownTexts.TryGetValue(text, out var last) && last == value) continue;
             shownTexts[text] = value;
-            if (value != "") output.WriteLine($"[{Time.time:F2}s] {text.name}: {value}");
+            if (value != "") output.WriteLine($"[{Time.time:F2}s] {text.name}: {value.Replace("\n", " ")}");
         }
         Camera camera = Camera.main;
         if (camera == null || Time.time < nextCameraReport) return;

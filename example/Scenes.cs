@@ -120,8 +120,8 @@ public static class Scenes
         play.diveCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 0.1f), new Keyframe(0.8f, 0.9f), new Keyframe(1, 1));
         play.riseEase = Ease.InOutQuad;
         play.fishThrowTrace = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 2), new Keyframe(1, 0));
-        play.netAnim = boatNet.AddComponent<Animator>();
-        play.sailorAnim = sailor.AddComponent<Animator>();
+        play.netAnim = Clips(boatNet, ("release", 0.5f, "ReleaseNetComplete"), ("release", 1.5f, "Dive"), ("draw_in", 0.5f, "DrawInNetComplete"));
+        play.sailorAnim = Clips(sailor, ("release", 0.3f, "SailorReleaseHandContraction"), ("draw_in", 0.8f, "ThrowFishes"));
         var zone = Obj("StartZone", 0, 0).AddComponent<RectTransform>();
         zone.rect = new Rect(0, 240, 540, 480);
         play.startButtonZone = zone;
@@ -177,6 +177,15 @@ public static class Scenes
         var go = Sprite(Obj(name, 0, 0, net.transform), name, width, height, 12).gameObject;
         go.SetActive(false);
         return go;
+    }
+
+    /// <summary>An animator whose clips, started by trigger, call AnimationEvents methods at the given times.</summary>
+    static Animator Clips(GameObject go, params (string trigger, float time, string method)[] events)
+    {
+        go.AddComponent<AnimationEvents>();
+        var animator = go.AddComponent<Animator>();
+        foreach (var e in events) animator.AddEvent(e.trigger, e.time, e.method);
+        return animator;
     }
 
     static GameObject Obj(string name, float x, float y, Transform parent = null)

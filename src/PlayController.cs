@@ -24,7 +24,7 @@ public class PlayController : MonoBehaviour
 
     #region Animation Parameters
     [Header("鱼入网参数")]
-    [Tooltip("小鱼入网速度")] public float moveToNetSpeed = -5;
+    [Tooltip("小鱼入网速度")] public float moveToNetSpeed = 5;
     [Tooltip("大鱼入网步骤的间隔，按帧度量")] public int largeFishInNetFrameInterval = 6;
     [Tooltip("入网可以容忍的最小y方向交叉")]public float inNetYToleranceMin = -1;
     [Tooltip("入网可以容忍的最小y方向交叉百分比")] public Vector2 inNetYRelativeTolerance = new Vector2(0.2f,0.8f);
@@ -287,8 +287,8 @@ public class PlayController : MonoBehaviour
                )
         {
             // This eases the fish toward the hook by a fraction of the remaining gap each physics
-            // step. The factor is Time.fixedDeltaTime * moveToNetSpeed. With the default of -5 and
-            // a 0.02 step it is -0.1, which pushes the fish away rather than toward the hook.
+            // step. The factor is Time.fixedDeltaTime * moveToNetSpeed. With the default of 5 and
+            // a 0.02 step it is 0.1, so the fish settles at the hook.
             fish.transform.position += Time.fixedDeltaTime * moveToNetSpeed * (hookedPosition.position - fish.transform.position);
             yield return new WaitForFixedUpdate();
         }

@@ -15,6 +15,7 @@ public abstract class SceneTest
     {
         PlayerPrefs.DeleteAll();
         UnityEngine.Random.InitState(7);
+        System.Console.SetOut(output);
         host = new Host(output);
         host.Load(scene);
     }
