@@ -218,7 +218,7 @@ public class ScreensManager : MonoBehaviour
 	    float time = 0;
 	    // Time is clamped to the duration, so the loop ends on its last step. With 0.8 s and 0.3 s
 	    // frames, it steps 0.3, 0.6, 0.8.
-	    while (!Mathf.Approximately(increaseMoneyDuration, time))
+	    while (time < increaseMoneyDuration)
 	    {
 		    yield return new WaitForEndOfFrame();
 		    time = Mathf.Min(increaseMoneyDuration, time + Time.deltaTime);
