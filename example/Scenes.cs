@@ -130,8 +130,11 @@ public static class Scenes
         clouds.cloudSprites = new List<Sprite> { new Sprite("cloud", 1.5f, 0.6f), new Sprite("small cloud", 1f, 0.4f) };
         clouds.count = 4;
         clouds.cloudPrefab = Engine.MakePrefab(Sprite(Obj("Cloud", 0, 0), null, 0, 0, 7).gameObject);
+        var dayNight = Obj("DayNight", 0, 0).AddComponent<DayNight>();
+        dayNight.clouds = clouds;
+        dayNight.stars = new Star[5];
         for (int i = 0; i < 5; i++)
-            Sprite(Obj("Star" + i, -2.4f + i * 1.2f, 3.2f + (i % 2) * 1.2f), "star", 0.2f, 0.2f, 6).gameObject.AddComponent<Star>();
+            dayNight.stars[i] = Sprite(Obj("Star" + i, -2.4f + i * 1.2f, 3.2f + (i % 2) * 1.2f), "star", 0.2f, 0.2f, 6).gameObject.AddComponent<Star>();
     }
 
     static Fish FishPrefab()

@@ -36,9 +36,8 @@ public class Timer
 	public virtual bool Update(float deltaTime)
 	{	
 		this.timer += deltaTime;
-		// Updating gets Interval capped at 1, not the elapsed fraction. Interval 0.4 passes 0.4,
-		// and 3 passes 1.
-		var timeOver255 =this.Interval;
+		// Updating gets the elapsed share of Interval, capped at 1.
+		var timeOver255 = this.timer / this.Interval;
 		if (timeOver255 > 1)
 		{
 			timeOver255 = 1;
