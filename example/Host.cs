@@ -159,8 +159,9 @@ public class Host
                 _ => null
             };
             if (what == null) continue;
-            float z = c.transform.eulerAngles.z % 360;
-            output.WriteLine($"{c.name} {c.transform.position}{(Mathf.Abs(z) > 0.5f ? $" rotation {z:F0}" : "")} {what}");
+            Vector3 rotation = c.transform.eulerAngles, scale = c.transform.lossyScale;
+            output.WriteLine($"{c.name} {c.transform.position}{(rotation != Vector3.zero ? " rotation " + rotation : "")}" +
+                $"{(scale != Vector3.one ? " scale " + scale : "")} {what}");
         }
     }
 

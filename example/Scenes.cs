@@ -15,6 +15,10 @@ public static class Scenes
     public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
     {
         ["main"] = MainScene,
+        ["throw-fishes"] = ThrowFishesScene,
+        ["throw-object"] = ThrowObjectScene,
+        ["sequences"] = SequencesScene,
+        ["rope"] = RopeScene,
     };
 
     public static IEnumerable<string> Names => Builders.Keys;
@@ -42,7 +46,7 @@ public static class Scenes
         var levels = Obj("LevelCostIncomeManager", 0, 0).AddComponent<LevelCostIncomeManager>();
         var game = Obj("GameController", 0, 0).AddComponent<GameController>();
         game._levelCostIncomeManager = levels;
-        Set(game, "fishPrefab", FishPrefab());
+        Set(game, "fishPrefab", Engine.MakePrefab(FishObject()));
         Set(game, "fishTypes", new[]
         {
             FishType(Fish.FishModel.Small, 12, "small fish", 0.6f, 0.3f, true),
@@ -137,15 +141,60 @@ public static class Scenes
             dayNight.stars[i] = Sprite(Obj("Star" + i, -2.4f + i * 1.2f, 3.2f + (i % 2) * 1.2f), "star", 0.2f, 0.2f, 6).gameObject.AddComponent<Star>();
     }
 
-    static Fish FishPrefab()
+    static GameObject Camera()
     {
-        var go = Obj("Fish", 0, 0);
+        var camera = Obj("Main Camera", 0, 0);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>().orthographicSize = 5;
+        return camera;
+    }
+
+    public static void ThrowFishesScene()
+    {
+        Camera();
+        var thrower = Obj("ThrowFishes", 0, 0).AddComponent<ThrowFishes>();
+        thrower.FishType = FishType(Fish.FishModel.Small, 5, "small fish", 0.6f, 0.3f, true);
+        thrower.FishType.upperDepth = -1;
+        thrower.FishType.lowerDepth = -3;
+        thrower.fishThrowTrace = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1.5f), new Keyframe(1, -2));
+        for (int i = 0; i < 5; i++) FishObject(thrower.transform);
+    }
+
+    public static void ThrowObjectScene()
+    {
+        Camera();
+        var thrown = Sprite(Obj("ThrownObject", 2, -3), "ball", 0.5f, 0.5f, 0).gameObject.AddComponent<ThrowObject>();
+        thrown.GetComponent<Rigidbody2D>().simulated = false;
+    }
+
+    public static void SequencesScene()
+    {
+        Camera();
+        Obj("Sequences", 0, 0).AddComponent<Sequences>().target = Sprite(Obj("Target", 0, 0), "target", 1, 1, 0).transform;
+    }
+
+    /// <summary>The rope hangs from the water surface to a net that the scene swings from side to side.</summary>
+    public static void RopeScene()
+    {
+        Camera();
+        var net = Sprite(Obj("RopeNet", -2, -3), "net", 1.4f, 1.2f, 0).transform;
+        var rope = Obj("RopeController", 0, 0).AddComponent<RopeController>();
+        Obj("Rope", 0, 0, rope.transform).AddComponent<LineRenderer>();
+        rope.netPosition = net;
+        rope.waterSurface = Obj("WaterSurface", 0, 0).transform;
+        rope.enableLine = true;
+        net.DOMoveX(2, 1.5f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+    }
+
+    static Fish FishObject(Transform parent = null)
+    {
+        var go = Obj("Fish", 0, 0, parent);
         go.tag = "Fish";
         go.AddComponent<SpriteRenderer>();
         var fish = go.AddComponent<Fish>();
         fish.xScaleAnimDuration = 0.5f;
         fish.haloSp = Sprite(Obj("Halo", 0, 0, go.transform), "halo", 1, 1, -1);
-        return Engine.MakePrefab(fish);
+        return fish;
     }
 
     static Fish.FishType FishType(Fish.FishModel model, int count, string name, float width, float height, bool squirm)

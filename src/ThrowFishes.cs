@@ -89,9 +89,6 @@ public class ThrowFishes : MonoBehaviour
 			}
 			yield return new WaitForEndOfFrame();
 		}
-		
-		// KillAll stops every active DOTween tween in the game, not only this fish's.
-		DOTween.KillAll();
 
 		Debug.Log("fish " + index + " finished\n" + "fish x delta:" + Mathf.Abs(fish.transform.position.x - start.x));
 		scaler.Kill();

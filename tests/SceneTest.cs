@@ -28,6 +28,16 @@ public abstract class SceneTest
         return output.ToString();
     }
 
+    /// <summary>Runs frames for the given game time, calling check after each.</summary>
+    protected void Watch(float seconds, System.Action check)
+    {
+        for (float end = Time.time + seconds; Time.time < end;)
+        {
+            Run("wait 0.01");
+            check();
+        }
+    }
+
     protected static T[] All<T>() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 
     protected static T One<T>() => All<T>().Single();

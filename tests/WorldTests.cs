@@ -11,16 +11,6 @@ public class WorldTests : SceneTest
 
     static Color Opaque(Color c) => new Color(c.r, c.g, c.b);
 
-    /// <summary>Runs frames for the given game time, calling check after each.</summary>
-    void Watch(float seconds, System.Action check)
-    {
-        for (float end = Time.time + seconds; Time.time < end;)
-        {
-            Run("wait 0.01");
-            check();
-        }
-    }
-
     [Fact]
     public void DayShowsCloudsAndBlackTextsNightShowsFlickeringStarsAndWhiteTexts()
     {

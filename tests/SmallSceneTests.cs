@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SmallSceneTests : SceneTest
+{
+    [Fact]
+    public void ThrowFishesThrowsEachFishInTurnAlongTheCurveWhileSpinning()
+    {
+        host.Load("throw-fishes");
+        var fish = All<Fish>();
+        var launched = new Dictionary<Fish, float>();
+        var landed = new HashSet<Fish>();
+        var angle = fish.ToDictionary(f => f, f => 0f);
+        Run("tap 100 100");
+        float secondTap = Time.time + 0.7f;
+        Watch(3, () =>
+        {
+            if (Time.time > secondTap && secondTap > 0)
+            {
+                secondTap = 0;
+                Run("tap 100 100");
+            }
+            foreach (var f in fish)
+            {
+                Vector3 p = f.transform.position;
+                bool flying = p.y > 2 && f.Hooked();
+                if (flying && !launched.ContainsKey(f)) launched[f] = Time.time;
+                if (!flying && launched.ContainsKey(f)) landed.Add(f);
+                if (flying && p.x < -0.2f)
+                {
+                    Assert.NotEqual(angle[f], f.transform.eulerAngles.z);
+                    Assert.True(f.transform.localScale.x < 1);
+                }
+                angle[f] = f.transform.eulerAngles.z;
+            }
+        });
+        Assert.Equal(fish.Length, launched.Count);
+        var times = launched.Values.OrderBy(t => t).ToArray();
+        for (int i = 1; i < times.Length; i++) Assert.Equal(0.3f, times[i] - times[i - 1], 1);
+        Assert.Equal(fish.Length, landed.Count);
+        Assert.All(fish, f => Assert.False(f.Hooked()));
+        Assert.All(fish, f => Assert.InRange(f.transform.position.y, -3.6f, -0.4f));
+    }
+
+    [Fact]
+    public void ThrowObjectRisesFallsAndLosesItsSprite()
+    {
+        host.Load("throw-object");
+        var body = All<Rigidbody2D>().Single();
+        var sprite = body.GetComponent<SpriteRenderer>();
+        Run("wait 0.5");
+        Assert.Equal(-3f, body.position.y);
+        Run("tap 100 100");
+        Assert.Equal(-5f, body.velocity.x, 3);
+        Assert.True(body.velocity.y > 14);
+        Assert.True(sprite.sprite);
+        float top = -3;
+        Watch(2, () => top = Mathf.Max(top, body.position.y));
+        Assert.InRange(top, 7f, 9f);
+        Assert.True(body.position.y < top);
+        Assert.Null(sprite.sprite);
+    }
+
+    [Fact]
+    public void SequencesMovesTurnsShrinksAndPlaysBackFourTimes()
+    {
+        host.Load("sequences");
+        var target = All<SpriteRenderer>().Single().transform;
+        var peaks = new List<float>();
+        float lastX = 0;
+        bool rising = true;
+        Watch(9, () =>
+        {
+            float x = target.position.x;
+            if (rising && x < lastX) peaks.Add(lastX);
+            rising = x >= lastX;
+            lastX = x;
+            if (Mathf.Abs(x - 4) < 0.05f)
+            {
+                Assert.Equal(2f, target.position.y, 1);
+                Assert.Equal(135f, target.eulerAngles.y, 0);
+                Assert.Equal(0.2f, target.localScale.y, 1);
+            }
+        });
+        Assert.Equal(2, peaks.Count);
+        Assert.All(peaks, p => Assert.Equal(4f, p, 1));
+        Assert.Equal(Vector3.zero, target.position);
+        Assert.Equal(1f, target.localScale.y);
+    }
+
+    [Fact]
+    public void TheRopeRunsFromTheSurfaceToTheSwingingNetWithItsTopEasingAfter()
+    {
+        host.Load("rope");
+        var line = All<LineRenderer>().Single();
+        var net = All<SpriteRenderer>().Single().transform;
+        float lag = 0;
+        Watch(3, () =>
+        {
+            Assert.True(line.enabled);
+            Assert.Equal(net.position, line.GetPosition(1));
+            Assert.Equal(0f, line.GetPosition(0).y);
+            lag = Mathf.Max(lag, Mathf.Abs(line.GetPosition(0).x - net.position.x));
+        });
+        Assert.InRange(lag, 0.5f, 4f);
+        Camera.main.transform.position = new Vector3(0, -7, 0);
+        Run("wait 0.1");
+        Assert.Equal(-2f, line.GetPosition(0).y);
+    }
+}
