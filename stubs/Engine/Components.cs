@@ -88,10 +88,10 @@ namespace UnityEngine
         public static bool RectangleContainsScreenPoint(RectTransform rt, Vector2 screenPoint) => rt.rect.Contains(screenPoint);
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public virtual Bounds bounds => SpriteRenderer.SizedBounds(transform, Vector2.zero);
+        public abstract Bounds bounds { get; }
     }
 
     public class BoxCollider2D : Collider2D

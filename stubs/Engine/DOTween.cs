@@ -22,8 +22,9 @@ namespace DG.Tweening
         internal bool started, killed, completed, relative;
         internal TweenCallback onUpdate, onComplete;
 
-        public float Duration(bool includeLoops = true) => !includeLoops ? duration : loops < 0 ? float.PositiveInfinity : duration * loops;
-        public void Kill(bool complete = false) => killed = true;
+        /// <summary>With its loops; endless ones never end.</summary>
+        public float Duration() => loops < 0 ? float.PositiveInfinity : duration * loops;
+        public void Kill() => killed = true;
 
         internal abstract void Startup();
         internal abstract void Goto(float position);
@@ -142,12 +143,10 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => new Sequence();
 
-        public static int KillAll()
+        public static void KillAll()
         {
-            int n = active.Count;
             foreach (var t in active) t.killed = true;
             active.Clear();
-            return n;
         }
 
         internal static void Add(Tween t)

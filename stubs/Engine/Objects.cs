@@ -71,7 +71,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() =>
-            Subtree().Where(g => g.activeInHierarchy || g.isPrefab).SelectMany(g => g.components).OfType<T>().ToArray();
+            Subtree().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
         public bool CompareTag(string t) => tag == t;
     }
 
