@@ -10,8 +10,10 @@ public class SmallSceneTests : SceneTest
     {
         host.Load("throw-fishes");
         var fish = All<Fish>();
-        var launched = new Dictionary<Fish, float>();
-        var landed = new HashSet<Fish>();
+        var curve = All<ThrowFishes>().Single().fishThrowTrace;
+        var launches = new List<float>();
+        int landings = 0;
+        var flying = fish.ToDictionary(f => f, f => false);
         var angle = fish.ToDictionary(f => f, f => 0f);
         Run("tap 100 100");
         float secondTap = Time.time + 0.7f;
@@ -25,21 +27,22 @@ public class SmallSceneTests : SceneTest
             foreach (var f in fish)
             {
                 Vector3 p = f.transform.position;
-                bool flying = p.y > 2 && f.Hooked();
-                if (flying && !launched.ContainsKey(f)) launched[f] = Time.time;
-                if (!flying && launched.ContainsKey(f)) landed.Add(f);
-                if (flying && p.x < -0.2f)
+                bool now = p.y > 2 && f.Hooked();
+                if (now && !flying[f]) launches.Add(Time.time);
+                if (!now && flying[f]) landings++;
+                flying[f] = now;
+                if (now && p.x < -0.2f)
                 {
+                    Assert.InRange(p.y - 4 - curve.Evaluate(-p.x / 5), -0.15f, 0.15f);
                     Assert.NotEqual(angle[f], f.transform.eulerAngles.z);
                     Assert.True(f.transform.localScale.x < 1);
                 }
                 angle[f] = f.transform.eulerAngles.z;
             }
         });
-        Assert.Equal(fish.Length, launched.Count);
-        var times = launched.Values.OrderBy(t => t).ToArray();
-        for (int i = 1; i < times.Length; i++) Assert.Equal(0.3f, times[i] - times[i - 1], 1);
-        Assert.Equal(fish.Length, landed.Count);
+        Assert.Equal(fish.Length, launches.Count);
+        for (int i = 1; i < launches.Count; i++) Assert.Equal(0.3f, launches[i] - launches[i - 1], 1);
+        Assert.Equal(fish.Length, landings);
         Assert.All(fish, f => Assert.False(f.Hooked()));
         Assert.All(fish, f => Assert.InRange(f.transform.position.y, -3.6f, -0.4f));
     }
