@@ -25,9 +25,7 @@ public static class Scenes
 
     public static void MainScene()
     {
-        var camera = Obj("Main Camera", 0, 0);
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>().orthographicSize = 5;
+        var camera = Camera();
         Obj("FPSManager", 0, 0).AddComponent<FPSManager>();
 
         var surface = Sprite(Obj("WaterSurface", 0, 0), "water surface", 8, 1, 5);

@@ -16,9 +16,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Engine.Instantiate(original, position, rotation);
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c);
-        internal Object Copy() => (Object)MemberwiseClone();
+        public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault(c => c);
     }
 
     public class GameObject : Object
