@@ -29,12 +29,12 @@ public class Boat : MonoBehaviour
         netSp.sprite = DefaultNetSprite;
     }
 
-    void onReleaseNetComplete(Event e)
+    void onReleaseNetComplete(Events.Event e)
     {
         netSp.sprite = UnderWaterNetSprite;
     }
 
-    void onDrawInComplete(Event e)
+    void onDrawInComplete(Events.Event e)
     {
         netSp.sprite = DefaultNetSprite;
     }

@@ -27,6 +27,7 @@ public class GameController : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        System.Random r = new System.Random();
         for (int i = 0; i < fishTypes.Length; i++)
         {
             Fish.FishType currentType = fishTypes[i];
@@ -41,7 +42,6 @@ public class GameController : MonoBehaviour
             currentType.price = 30 + i * 10;
             currentType.orderInLayer = -i;
 
-            System.Random r = new System.Random();
             // Rare slots are drawn with replacement, so duplicates can leave fewer rare fish than
             // rareFishCount.
             int[] specials = new int[currentType.rareFishCount];

@@ -383,7 +383,8 @@ public class PlayController : MonoBehaviour
             }
         }).OnComplete(()=>{
                     // The collider stays disabled during the dive, so fish are only caught after
-                    // arriving. Fishing then starts after staticAfterDiving seconds.
+                    // arriving. Fishing then starts after staticAfterDiving seconds, unless the
+                    // net has filled and risen by then.
                     coll.enabled = true;
                     StartCoroutine(delayToFishing());
         }).SetEase(diveCurve);
@@ -397,7 +398,7 @@ public class PlayController : MonoBehaviour
     {
         _playState = PlayState.Static;
         yield return new WaitForSeconds(staticAfterDiving);
-        _playState = PlayState.Fishing;
+        if (_playState == PlayState.Static) _playState = PlayState.Fishing;
     }
     
     private void LateUpdate()
@@ -577,15 +578,16 @@ public class PlayController : MonoBehaviour
         // example, 20 fish at 0.5 gives 10, which clamps to 6, so each fish gets 0.3 seconds.
         float correctedDuration =
             Mathf.Min(throwFishDuration.y, Mathf.Max(throwInterval * hookedFishes.Count, throwFishDuration.x));
-        // With more fish than maxThrownFish, the earnings of fish at indices i + j*maxThrownFish
-        // are added in with fish i. Integer division gives, for example, multiple = 2 for 150
-        // fish.
-        int multiple = hookedFishes.Count / maxThrownFish;
-        float animInterval = correctedDuration / hookedFishes.Count;
+        // At most maxThrownFish fish are thrown. With more, the earnings of fish at indices
+        // i + j*maxThrownFish are added in with fish i. Rounding up gives, for example,
+        // multiple = 3 for 150 fish.
+        int thrown = Mathf.Min(hookedFishes.Count, maxThrownFish);
+        int multiple = (hookedFishes.Count + maxThrownFish - 1) / maxThrownFish;
+        float animInterval = correctedDuration / thrown;
         MobileHapticManager.Instance.Vibrate(MobileHapticManager.E_FeedBackType.ImpactMedium);
         accuFishEarn.gameObject.SetActive(true);
         int earn = 0;
-        for (int i = 0; i < hookedFishes.Count; i++)
+        for (int i = 0; i < thrown; i++)
         {
             var fish = hookedFishes[i];
             StartCoroutine(throwF(fish,i));
@@ -605,13 +607,15 @@ public class PlayController : MonoBehaviour
                     {
                         Fish mFish = hookedFishes[idx];
                         incM += mFish.Price;
+                        mFish.transform.SetParent(null);
+                        mFish.resetFish();
                     }
                 }
             }
             earn += incM;
             accuFishEarn.text = "+$ " + earn;
             accuFishEarn.color = daylight ? Color.black : Color.white;
-            if (i == hookedFishes.Count - 1)
+            if (i == thrown - 1)
             {
                 MobileHapticManager.Instance.Vibrate(MobileHapticManager.E_FeedBackType.ImpactMedium);
             }

@@ -52,8 +52,7 @@ public class ThrowFishes : MonoBehaviour
 			fish.transform.position = transform.position;
 		}
 
-		// Fish launch one every interval seconds. throwing clears after the last launch, before
-		// its flight ends.
+		// Fish launch one every interval seconds. throwing clears when the last flight ends.
 		for (int index = 0; index < _fishes.Length; index++)
 		{
 			Fish fish = _fishes[index];
@@ -61,8 +60,6 @@ public class ThrowFishes : MonoBehaviour
 			StartCoroutine(throwF(fish, index));
 			yield return new WaitForSeconds(interval);
 		}
-
-		throwing = false;
 	}
 
 	IEnumerator throwF(Fish fish, int index)
@@ -95,12 +92,13 @@ public class ThrowFishes : MonoBehaviour
 		rotater.Kill();
 		fish.transform.position = _finishPosition;
 		fish.resetFish();
+		if (index == _fishes.Length - 1) throwing = false;
 	}
 
 	// Update is called once per frame
 	void Update()
 	{
-		// A click starts a throw only when none is launching.
+		// A click starts a throw only when none is under way.
 		if (Input.GetMouseButtonDown(0))
 		{
 			if (!throwing)

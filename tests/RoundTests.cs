@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -8,6 +9,7 @@ public class RoundTests : SceneTest
 {
     static PlayController Net => Object.FindObjectOfType<PlayController>();
     static float CameraY => Camera.main.transform.position.y;
+    static string State => typeof(PlayController).GetField("_playState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Net).ToString();
 
     /// <summary>Sends every fish far to the right, so that none swims into the net by chance.</summary>
     static void ClearTheSea()
@@ -31,9 +33,10 @@ public class RoundTests : SceneTest
     [Fact]
     public void ARoundPaysTheCaughtFishOnTheEndScreen()
     {
-        string round = Run("tap 270 480", "wait 40", "show");
+        string round = Run("tap 270 480", "wait 4.3");
+        Assert.Equal(-50f, CameraY, 1);
+        round += Run("wait 36", "show");
         Assert.Contains("Sailor plays release", round);
-        Assert.Contains("camera y -50.0", round);
         Assert.Contains("Sailor plays draw_in", round);
         var counts = Regex.Matches(round, @"fishIndicator: (\d+) / 3").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         Assert.Equal(Enumerable.Range(0, counts.Length), counts);
@@ -42,6 +45,18 @@ public class RoundTests : SceneTest
         Assert.Contains("screen EarnScreen", round);
         Assert.Contains($"text earned: +${sum}", round);
         Assert.Equal(0f, CameraY);
+    }
+
+    [Fact]
+    public void FishBeyondTheThrownOnesArePaidOnceWithThem()
+    {
+        Net.maxThrownFish = 1;
+        string round = Run("tap 270 480", "wait 40");
+        int sum = Regex.Matches(round, @"CatchText\(Clone\): \+\$ ?(\d+)").Sum(m => int.Parse(m.Groups[1].Value));
+        Assert.Contains("fishIndicator: 3 / 3", round);
+        Assert.Single(Regex.Matches(round, @"FishEarn\(Clone\)"));
+        Assert.Contains($"earned: +${sum}", round);
+        Assert.All(All<Fish>(), f => Assert.False(f.Hooked()));
     }
 
     [Fact]
@@ -92,6 +107,19 @@ public class RoundTests : SceneTest
         Assert.True(Offer(small[2], 0, 0.9f));
         Assert.False(Offer(small[3], 0, 0.5f));
         Assert.Contains("fishIndicator: 3 / 3", output.ToString() + Run("show"));
+    }
+
+    [Fact]
+    public void ANetFilledInThePauseAfterTheDiveRisesWithoutFishingAgain()
+    {
+        ClearTheSea();
+        Run("tap 270 480", "wait 4.1");
+        Assert.Equal("Static", State);
+        Assert.All(All<Fish>().Where(f => f.Model == Fish.FishModel.Small).Take(3), f => Assert.True(Offer(f, 0, 0.5f)));
+        var states = new List<string>();
+        Watch(6, () => states.Add(State));
+        Assert.DoesNotContain("Fishing", states);
+        Assert.Equal("Idle", states.Last());
     }
 
     [Fact]

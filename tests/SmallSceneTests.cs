@@ -16,12 +16,12 @@ public class SmallSceneTests : SceneTest
         var flying = fish.ToDictionary(f => f, f => false);
         var angle = fish.ToDictionary(f => f, f => 0f);
         Run("tap 100 100");
-        float secondTap = Time.time + 0.7f;
+        var taps = new Queue<float>(new[] { Time.time + 0.7f, Time.time + 2.1f });
         Watch(3, () =>
         {
-            if (Time.time > secondTap && secondTap > 0)
+            if (taps.Count > 0 && Time.time > taps.Peek())
             {
-                secondTap = 0;
+                taps.Dequeue();
                 Run("tap 100 100");
             }
             foreach (var f in fish)
