@@ -37,13 +37,13 @@ public class Timer
 	{	
 		this.timer += deltaTime;
 		// Updating gets the elapsed share of Interval, capped at 1.
-		var timeOver255 = this.timer / this.Interval;
-		if (timeOver255 > 1)
+		var progress = this.timer / this.Interval;
+		if (progress > 1)
 		{
-			timeOver255 = 1;
+			progress = 1;
 		}
 		// Nothing here checks Enabled, so the count and Updating run whenever Update is called.
-		Updating.Raise(timeOver255);
+		Updating.Raise(progress);
 		// Enabled is cleared before Elapsed fires, so a handler that calls Restart leaves the
 		// timer running.
 		if (this.timer > this.Interval)
