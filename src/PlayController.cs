@@ -367,7 +367,7 @@ public class PlayController : MonoBehaviour
         transform.position = new Vector2(netVerticalX.position.x,netIdlePosition.transform.position.y);
         resetRope();
         // The net first drops by ropeLength while the camera dives.
-        var tt = transform.DOMoveY(transform.position.y - ropeLength, extendRopeDuration).SetEase(ropeExtendEase);
+        var ropeExtend = transform.DOMoveY(transform.position.y - ropeLength, extendRopeDuration).SetEase(ropeExtendEase);
         mainCamera.transform.DOMoveY(depth, diveDuration).OnUpdate(()=>
         {
             if (transform.parent==null)
@@ -378,7 +378,7 @@ public class PlayController : MonoBehaviour
                 if (transform.position.y + ropeLength > mainCamera.transform.position.y+ Utility.GetCameraBounds().extents.y)
                 {
                     transform.SetParent(mainCamera.transform);
-                    tt?.Kill();
+                    ropeExtend?.Kill();
                 }
             }
         }).OnComplete(()=>{
