@@ -47,7 +47,6 @@ public class Fish : MonoBehaviour
     void Awake()
     {
         sp = GetComponentInChildren<SpriteRenderer>();
-        Bounds range = Util.Utility.GetCameraBounds();
     }
 
     #region MonoBehaviorMethod

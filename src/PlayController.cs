@@ -110,7 +110,6 @@ public class PlayController : MonoBehaviour
         mainCamera = Camera.main;
         coll = GetComponent<Collider2D>();
         hookedFishes=new List<Fish>();
-        var b = Utility.GetCameraBounds();
         linePoints = new []{transform.position,transform.position};
         lineRenderer = GetComponentInChildren<LineRenderer>();
         lineRenderer.enabled=false;
@@ -471,7 +470,7 @@ public class PlayController : MonoBehaviour
                 < GameController.Instance.baseDepth)
             {
                 depthText.enabled = true;
-                depthText.text = (int)((hookedPosition.transform.position.y - GameController.Instance.baseDepth)) + "m";
+                depthText.text = (int)(hookedPosition.transform.position.y - GameController.Instance.baseDepth) + "m";
             }
             else depthText.enabled = false;
         }

@@ -66,7 +66,7 @@ public class SeaBackground : MonoBehaviour
 
         // With maxDepth -500, baseDepth 0 and interval 25: 20 + 2 = 22, so labels run from -25 m
         // to -525 m.
-        int indicatorBeginIndex = -((int) (GameController.Instance.maxDepth - GameController.Instance.baseDepth) / depthIndicatorInterval) + 2;
+        int indicatorBeginIndex = -((GameController.Instance.maxDepth - GameController.Instance.baseDepth) / depthIndicatorInterval) + 2;
         for (int i = 1; i < indicatorBeginIndex; i++)
         {
 	        GameObject indicator = Instantiate(depthIndicatorPrefab);
